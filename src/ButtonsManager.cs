@@ -83,6 +83,7 @@ public class ButtonsManager : MonoBehaviour
         }
         else
         {
+            _ui.InfoScreen.SetActive(false);
             _ui.MenuScreen.SetActive(true);
         }
     }

@@ -209,10 +209,10 @@ public class GameManager : MonoBehaviour
     public float PowerUpStars(int num)
     {
         switch (num){
-            case 0: return magnetPowerUp;
-            case 1: return rocketPowerUp;
-            case 2: return ballonPowerUp;
-            case 3: return glassesPowerUp;
+            case 0: return powersCount[1];
+            case 1: return powersCount[0];
+            case 2: return powersCount[2];
+            case 3: return powersCount[3];
             default: return 0;
         }
     }

@@ -459,7 +459,7 @@ public class LevelManager : MonoBehaviour
             _ui.GamePlayScreen.SetActive(false);
             _ui.EndGameScoreText.text = _maxHeight.ToString("0") + " m";
             // Equal heights count as a new high score.
-            if (GameManager.Instance.HighScore > _maxHeight)
+            if (GameManager.Instance.HighScore > Mathf.RoundToInt(_maxHeight))
             {
                 _ui.HighScoreText.text = GameManager.Instance.HighScore.ToString("0") + " m";
                 _ui.HighScoreFolder.SetActive(true);

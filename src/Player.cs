@@ -197,7 +197,7 @@ public class Player : MonoBehaviour
             }
             else if (playerPos.x > Screen.width)
             {
-                playerPos = new Vector3(transform.position.x - Screen.width, playerPos.y, playerPos.z);
+                playerPos = new Vector3(playerPos.x - Screen.width, playerPos.y, playerPos.z);
                 transform.position = _camera.ScreenToWorldPoint(playerPos);
             }
         }

@@ -299,7 +299,7 @@ public class PowerUps : MonoBehaviour
         {
             _ui.powerUp.SetActive(false);
         }
-        _player.SetParticleColor(1);
+        _player.SetParticleColor(0);
         AudioManager.Instance.PlayAnother(null);
     }
     /// <summary>
