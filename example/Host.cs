@@ -24,6 +24,16 @@ public static class Host
         Time.timeScale = 1;
         Engine.SceneBuilder = Build;
         Engine.LoadScene("Game");
+        FirstFrame();
+    }
+
+    static bool loaded;
+
+    /// <summary>A scene that was just built runs its first frame, where its Start calls fill the screens.</summary>
+    static void FirstFrame()
+    {
+        if (!loaded) return;
+        loaded = false;
         Engine.Frame();
     }
 
@@ -73,6 +83,7 @@ public static class Host
                 output = "unknown command: " + line + "\n";
                 break;
         }
+        FirstFrame();
         return output;
     }
 
@@ -109,6 +120,7 @@ public static class Host
     /// <summary>The Game scene, as the Unity scene holds it.</summary>
     static void Build(string scene)
     {
+        loaded = true;
         string[] layers = { "Coin", "Platform", "Spike", "Power-up", "Debuff" };
         layers.CopyTo(Engine.LayerNames, 8);
 
@@ -125,7 +137,7 @@ public static class Host
         buttons.menuMusic = Clip("menuMusic");
         buttons.gameMusic = Clip("gameMusic");
 
-        GameObject cameraObject = Make("Main Camera", null, 0, 10, -10);
+        GameObject cameraObject = Make("Main Camera", null, 0, 0, -10);
         cameraObject.tag = "MainCamera";
         Camera camera = cameraObject.AddComponent<Camera>();
         camera.orthographicSize = 20;
@@ -133,7 +145,7 @@ public static class Host
         CameraFollow follow = cameraObject.AddComponent<CameraFollow>();
         follow.enabled = false;
         follow.speed = 10;
-        follow.YOffset = 10;
+        follow.YOffset = 0;
         BackgroundGeneration background = cameraObject.AddComponent<BackgroundGeneration>();
         background.enabled = false;
 
@@ -266,10 +278,12 @@ public static class Host
         player.ps = playerObject.AddComponent<ParticleSystem>();
         player.initialColor = new Gradient();
         player.rocketColor = new Gradient();
+        ParticleSystem.ColorOverLifetimeModule trail = player.ps.colorOverLifetime;
+        trail.color = player.initialColor;
         player.moveSpeed = 5;
         Rigidbody2D body = playerObject.AddComponent<Rigidbody2D>();
         body.mass = 2;
-        body.gravityScale = 8.5f;
+        body.gravityScale = 5f;
         playerObject.AddComponent<CircleCollider2D>();
         Art(playerObject, new Sprite("player", 1.5f, 1.5f)).enabled = false;
         StartClip clip = launcher.AddComponent<StartClip>();

@@ -38,15 +38,22 @@ static class Game
     public static object Call(object target, string method, params object[] args) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
 
-    /// <summary>A clone of the scene's prefab by name, placed by the player, who is held still.</summary>
-    public static GameObject Meet(string prefab, float dx = 0, float dy = 0)
+    /// <summary>A clone of the scene's prefab by name, where the player will be at the next step, moved by dx.</summary>
+    public static GameObject Meet(string prefab, float dx = 0)
+    {
+        Vector3 next = Climber.transform.position + (Vector3)(Climber.Rb.velocity * Engine.FrameTime);
+        return Place(prefab, next + new Vector3(dx, 0, 0));
+    }
+
+    public static GameObject Place(string prefab, Vector3 position)
     {
         GameObject original = new[] { "coin", "platform", "platformDestroyable" }.Select(f => Get<GameObject>(Level, f))
             .Concat(Get<GameObject[]>(Level, "objectsPrefabs")).Concat(Get<GameObject[]>(Level, "obstacles"))
             .Concat(Level.powerUps.PowerUpsPrefabs).Concat(Level.powerUps.DebuffPrefabs).First(p => p.name == prefab);
-        Climber.Rb.velocity = new Vector2(0, 0);
-        return Object.Instantiate(original, Climber.transform.position + new Vector3(dx, dy, 0), Quaternion.identity);
+        return Object.Instantiate(original, position, Quaternion.identity);
     }
+
+    public static void Still() => Climber.Rb.velocity = new Vector2(0, 0);
 
     /// <summary>A text under the canvas by object name, shown or not.</summary>
     public static string Text(string name) => Find(UI.transform, name).GetComponent<TMP_Text>().text;

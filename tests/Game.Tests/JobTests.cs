@@ -124,6 +124,7 @@ public class JobTests
         Assert.True(Climber.transform.position.x > 5);
         Assert.Equal($"{Level.MaxHeight:0} m", UI.MetersScoreText.text);
         Run("up");
+        Still();
         GameObject coin = Meet("Coin");
         Run("wait 0.04");
         Assert.False(coin.activeSelf);
@@ -156,9 +157,114 @@ public class JobTests
         }
         Assert.Equal(LevelManager.Stage.STARS, Level.CurrentStage);
         Assert.Superset(new[] { "tree", "treeTop", "rockEnd", "whiteRockEnd", "sun", "starBunny", "cloudsTile", "spaceTile", "starsTile" }.ToHashSet(), seen);
-        Assert.Equal(40 + 0.75f * 790, cloud.position.y, 1);
+        Assert.Equal(40 + 0.75f * 800, cloud.position.y, 1);
         Run("wait 6");
         Assert.True(Camera.main.backgroundColor.g < 0.8f);
         Assert.True(Object.FindObjectOfType<BackgroundGeneration>().starsParts[0].color.a > 0.5f);
+    }
+
+    [Theory]
+    [InlineData("Rocket", 5, "rocketSound")]
+    [InlineData("Balon", 1, "ballonSound")]
+    [InlineData("Glasses", 2, "glassesSound")]
+    [InlineData("Invisible", 3, null)]
+    [InlineData("Magnet", 4, "magnetSound")]
+    public void PowerUpsRunTheirEffectUnderTheBlueBarAndEnd(string tag, int animation, string sound)
+    {
+        Start();
+        Launch();
+        Meet(tag);
+        Run("wait 0.02");
+        Assert.Equal(animation, Climber.Animator.GetInteger("powerUp"));
+        Assert.Equal(sound, Audio.soundsSource2.clip?.name);
+        Assert.Equal("powerUpSound", Audio.soundsSource.clip.name);
+        Assert.True(Level.IsPowerUpOn() && UI.powerUp.activeSelf);
+        Assert.Equal("powerBar_modra", UI.powerUpFill.sprite.name);
+        Assert.Equal(tag is "Rocket" or "Balon" or "Glasses", Climber.Rb.gravityScale == 0);
+        Assert.Equal(tag == "Invisible", Climber.Collider.isTrigger && Level.powerUps.IsInvincible);
+        Assert.Equal(tag == "Magnet", Level.powerUps.IsMagnet);
+        Run("wait 1.2");
+        Assert.Equal("1", UI.powerUpTimeText.text);
+        Assert.InRange(UI.powerUpFill.fillAmount, 0.4f, 0.6f);
+        Run("wait 1.3");
+        Assert.False(Level.IsPowerUpOn() || UI.powerUp.activeSelf || Climber.Collider.isTrigger || Level.powerUps.IsMagnet);
+        Assert.Equal(0, Climber.Animator.GetInteger("powerUp"));
+        Assert.Equal(Level.Gravity, Climber.Rb.gravityScale);
+        Assert.Same(Climber.initialColor, Climber.ps.colorOverLifetime.color.gradient);
+    }
+
+    [Fact]
+    public void ShrinkHalvesThePlayerUnderTheRedBarAndEndsARunningPowerUp()
+    {
+        Start();
+        Launch();
+        Meet("Rocket");
+        Meet("Shrink");
+        Run("wait 0.02");
+        Assert.Equal(0.5f, Climber.transform.localScale.x);
+        Assert.Equal("powerBar_red", UI.powerUpFill.sprite.name);
+        Run("wait 0.1");
+        Assert.False(Level.IsPowerUpOn());
+        Assert.True(Level.IsDebuffOn() && UI.powerUp.activeSelf);
+        Run("wait 2.4");
+        Assert.Equal(1, Climber.transform.localScale.x);
+        Assert.False(Level.IsDebuffOn() || UI.powerUp.activeSelf);
+    }
+
+    [Fact]
+    public void SpikeEndsTheRunShowsTheEndScreenAndSavesScoresAndCoins()
+    {
+        Start("coins=10");
+        Launch();
+        Level.MaxHeight = 45.6f;
+        Meet("Spike");
+        Run("wait 0.02");
+        Assert.True(Level.isGameOver && Climber.Animator.GetBool("Dead"));
+        Assert.Equal("deadSound", Audio.soundsSource2.clip.name);
+        Assert.Equal(10 + Get<int>(Level, "coinsCollected"), PlayerPrefs.GetInt("coins"));
+        Assert.Equal((46, 46), (PlayerPrefs.GetInt("score"), PlayerPrefs.GetInt("lastScore")));
+        Assert.False(UI.EndGameScreen.activeSelf);
+        Run("wait 1");
+        Assert.True(UI.EndGameScreen.activeSelf && UI.NewHighScoreText.gameObject.activeSelf);
+        Assert.False(UI.HighScoreFolder.activeSelf || UI.GamePlayScreen.activeSelf);
+        Assert.Equal("46 m", UI.EndGameScoreText.text);
+        Assert.Equal(0, Time.timeScale);
+    }
+
+    [Fact]
+    public void PauseButtonBackgroundAndBackKeyStopTimeUntilResume()
+    {
+        Start();
+        Launch();
+        foreach (string[] pause in new[] { new[] { "click Pause" }, new[] { "pause", "resume" }, new[] { "back" } })
+        {
+            Run(pause);
+            Vector3 position = Climber.transform.position;
+            Run("wait 0.5");
+            Assert.Equal(position, Climber.transform.position);
+            Assert.True(Time.timeScale == 0 && UI.PauseScreen.activeSelf);
+            Run("click Resume");
+            Assert.True(Time.timeScale == 1 && !UI.PauseScreen.activeSelf && UI.GamePlayScreen.activeSelf);
+        }
+        Meet("Spike");
+        Run("wait 1.1", "pause", "back");
+        Assert.False(UI.PauseScreen.activeSelf);
+    }
+
+    [Fact]
+    public void MenuReloadsTheSceneWithTheNewScoresAndCoins()
+    {
+        Start("score=5 coins=7");
+        Launch();
+        Meet("Coin");
+        Run("wait 0.02");
+        Meet("Spike");
+        Run("wait 1.1");
+        string height = $"{Level.MaxHeight:0} m";
+        int coins = 7 + Get<int>(Level, "coinsCollected");
+        Run("click Menu");
+        Assert.Equal(1, Time.timeScale);
+        Assert.True(UI.MenuScreen.activeSelf && !Level.isActiveAndEnabled && !UI.EndGameScreen.activeSelf);
+        Assert.Equal(new[] { height, height, coins.ToString() }, new[] { UI.lastScoreText.text, UI.highScoreText.text, UI.coinsText.text });
     }
 }
