@@ -93,6 +93,7 @@ public static class Host
         StringBuilder s = new StringBuilder();
         foreach (TMP_Text t in Object.FindObjectsOfType<TMP_Text>())
             s.Append(t.name).Append(": ").Append(t.text.Replace("\n", "\\n")).Append('\n');
+        s.Append("buttons: ").Append(string.Join(", ", Object.FindObjectsOfType<Button>().Select(b => b.name))).Append('\n');
         UIManager ui = Object.FindObjectOfType<UIManager>();
         s.Append("sound icons: ").Append(string.Join(", ", ui.soundIcons.Select(i => i.sprite.name))).Append('\n');
         foreach (UIManager.PowerUpsShop row in ui.PowerUpsInfo.Where(r => r.coinBtn.isActiveAndEnabled))
@@ -137,15 +138,15 @@ public static class Host
         buttons.menuMusic = Clip("menuMusic");
         buttons.gameMusic = Clip("gameMusic");
 
-        GameObject cameraObject = Make("Main Camera", null, 0, 0, -10);
+        GameObject cameraObject = Make("Main Camera", null, 0, 5, -10);
         cameraObject.tag = "MainCamera";
         Camera camera = cameraObject.AddComponent<Camera>();
         camera.orthographicSize = 20;
         camera.backgroundColor = new Color(0.55f, 0.8f, 1f);
         CameraFollow follow = cameraObject.AddComponent<CameraFollow>();
         follow.enabled = false;
-        follow.speed = 10;
-        follow.YOffset = 0;
+        follow.speed = 20;
+        follow.YOffset = 5;
         BackgroundGeneration background = cameraObject.AddComponent<BackgroundGeneration>();
         background.enabled = false;
 
@@ -280,7 +281,7 @@ public static class Host
         player.rocketColor = new Gradient();
         ParticleSystem.ColorOverLifetimeModule trail = player.ps.colorOverLifetime;
         trail.color = player.initialColor;
-        player.moveSpeed = 5;
+        player.moveSpeed = 10;
         Rigidbody2D body = playerObject.AddComponent<Rigidbody2D>();
         body.mass = 2;
         body.gravityScale = 5f;

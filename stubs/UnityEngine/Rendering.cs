@@ -10,7 +10,7 @@ namespace UnityEngine
         public float orthographicSize = 5;
         public Color backgroundColor;
 
-        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.gameObject.CompareTag("MainCamera"));
 
         float HalfWidth => orthographicSize * Screen.width / Screen.height;
 
@@ -82,16 +82,8 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? (int)v : 0;
         public void Play(string stateName) => state = stateName;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state);
 
         internal override void Cloned() => parameters = new Dictionary<string, object>();
-    }
-
-    public struct AnimatorStateInfo
-    {
-        readonly string state;
-        internal AnimatorStateInfo(string state) => this.state = state;
-        public bool IsName(string name) => state == name;
     }
 
     public class AudioClip : Object { }

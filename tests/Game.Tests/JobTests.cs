@@ -48,7 +48,7 @@ public class JobTests
         Assert.Equal(new[] { "100", "2000" }, new[] { UI.coinsText.text, UI.PowerUpsInfo[0].text.text });
         Assert.Equal(2, UI.PowerUpsInfo[0].stars.Count(s => s.sprite.name == "starOn"));
         Run("click Buy0");
-        Assert.True(UI.coinsText.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("red"));
+        Assert.Equal("red", Get<string>(UI.coinsText.GetComponent<Animator>(), "state"));
         Assert.Equal(new[] { "100", "2000" }, new[] { UI.coinsText.text, UI.PowerUpsInfo[0].text.text });
         PlayerPrefs.Save();
         Host.Start();
@@ -148,6 +148,7 @@ public class JobTests
         Run("click Play", "wait 0.02");
         Transform camera = Camera.main.transform;
         Transform cloud = Object.FindObjectsOfType<SpriteRenderer>().First(r => r.name == "Cloud").transform;
+        float cloudY = cloud.position.y, cameraY = camera.position.y;
         HashSet<string> seen = new HashSet<string>();
         for (int y = 20; y <= 800; y += 10)
         {
@@ -157,7 +158,7 @@ public class JobTests
         }
         Assert.Equal(LevelManager.Stage.STARS, Level.CurrentStage);
         Assert.Superset(new[] { "tree", "treeTop", "rockEnd", "whiteRockEnd", "sun", "starBunny", "cloudsTile", "spaceTile", "starsTile" }.ToHashSet(), seen);
-        Assert.Equal(40 + 0.75f * 800, cloud.position.y, 1);
+        Assert.Equal(cloudY + 0.75f * (800 - cameraY), cloud.position.y, 1);
         Run("wait 6");
         Assert.True(Camera.main.backgroundColor.g < 0.8f);
         Assert.True(Object.FindObjectOfType<BackgroundGeneration>().starsParts[0].color.a > 0.5f);
