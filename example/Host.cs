@@ -37,7 +37,7 @@ public static class Host
         Engine.Frame();
     }
 
-    public static void Frames(float seconds)
+    static void Frames(float seconds)
     {
         for (int i = 0; i < Mathf.RoundToInt(seconds / Engine.FrameTime); i++) Engine.Frame();
     }
