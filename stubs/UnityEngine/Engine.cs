@@ -48,14 +48,13 @@ namespace UnityEngine
                     b.started = true;
                     b.Call("Start");
                 }
+            Time.deltaTime = FrameTime * Time.timeScale;
             if (Time.timeScale > 0)
             {
-                Time.deltaTime = FrameTime * Time.timeScale;
                 Each("FixedUpdate");
                 foreach (Rigidbody2D body in Live<Rigidbody2D>()) body.Step(Time.deltaTime);
                 foreach (Collider2D c in Live<Collider2D>()) c.Activated();
             }
-            Time.deltaTime = FrameTime * Time.timeScale;
             now += Time.deltaTime;
             Each("Update");
             foreach (Coroutine c in coroutines.ToList())

@@ -52,7 +52,7 @@ namespace UnityEngine
         public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = ~4)
         {
             int count = 0;
-            foreach (Collider2D c in Engine.components.OfType<Collider2D>().ToList())
+            foreach (Collider2D c in Engine.components.OfType<Collider2D>())
             {
                 if (count == results.Length) break;
                 if (c.isActiveAndEnabled && (layerMask & (1 << c.gameObject.layer)) != 0 && Vector2.Distance(point, c.place) <= radius + c.Reach)

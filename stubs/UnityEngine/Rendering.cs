@@ -72,7 +72,7 @@ namespace UnityEngine
     /// <summary>Keeps what it was told; clips are not rebuilt. A trigger reads as a bool until reset.</summary>
     public class Animator : Behaviour
     {
-        Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         string state;
 
         public static int StringToHash(string name) => name.GetHashCode();
@@ -82,8 +82,6 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? (int)v : 0;
         public void Play(string stateName) => state = stateName;
-
-        internal override void Cloned() => parameters = new Dictionary<string, object>();
     }
 
     public class AudioClip : Object { }
