@@ -122,7 +122,7 @@ public static class Host
     static void Build(string scene)
     {
         loaded = true;
-        string[] layers = { "Coin", "Platform", "Spike", "Power-up", "Debuff" };
+        string[] layers = { "Coin", "Platform", "Spike", "Debuff", "Power-up" };
         layers.CopyTo(Engine.LayerNames, 8);
 
         // The managers come first: GameManager's Awake initialises the localization the labels use.

@@ -200,6 +200,7 @@ public class JobTests
         Start();
         Launch();
         Meet("Rocket");
+        Run("wait 0.1");
         Meet("Shrink");
         Run("wait 0.02");
         Assert.Equal(0.5f, Climber.transform.localScale.x);

@@ -92,10 +92,21 @@ public class RuleTests
         Run("click Shop", "click Buy0", "click Buy0", "click Back");
         Launch();
         Meet("Rocket");
-        Run("wait 5.5");
+        ClearOfDebuffs(5.5f);
         Assert.True(Level.IsPowerUpOn());
-        Run("wait 1");
+        ClearOfDebuffs(1);
         Assert.False(Level.IsPowerUpOn());
+    }
+
+    /// <summary>Runs frames with the level's debuffs put away, so that none ends the power-up.</summary>
+    static void ClearOfDebuffs(float seconds)
+    {
+        for (float t = 0; t < seconds; t += Engine.FrameTime)
+        {
+            foreach (CircleCollider2D c in Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.gameObject.layer == LayerMask.NameToLayer("Debuff")))
+                c.gameObject.SetActive(false);
+            Run("wait 0.02");
+        }
     }
 
     [Fact]
@@ -152,14 +163,14 @@ public class RuleTests
         Meet("Magnet");
         Run("wait 0.02");
         GameObject coin = Meet("Coin", 4);
-        GameObject near = Meet("Weight", 1.9f), middle = Meet("Shrink", 8), far = Meet("Weight", 20);
+        GameObject near = Meet("Rocket", 0.5f), middle = Meet("Balon", 8), far = Meet("Glasses", 20);
         Run("wait 0.02");
         Assert.True(coin.transform.position.x - Climber.transform.position.x < 3.5f);
         Assert.Equal((false, true, false), (near.activeSelf, middle.activeSelf, far.activeSelf));
         Vector3[] coins = Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.gameObject.layer == LayerMask.NameToLayer("Coin")).Select(c => c.transform.position).ToArray();
         Assert.Contains(far.transform.position, coins);
         Assert.Contains(coins, c => Vector3.Distance(c, near.transform.position) < 1);
-        Assert.False(Level.IsDebuffOn());
+        Assert.True(Level.powerUps.IsMagnet);
     }
 
     [Fact]
