@@ -18,9 +18,9 @@ using Random = UnityEngine.Random;
 public static class Host
 {
     /// <summary>Loads the Game scene and runs its first frame.</summary>
-    public static void Start(int seed = 1)
+    public static void Start()
     {
-        Random.InitState(seed);
+        Random.InitState(1);
         Time.timeScale = 1;
         Engine.SceneBuilder = Build;
         Engine.LoadScene("Game");

@@ -90,10 +90,9 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void PlayOneShot(AudioClip oneShot) => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void PlayOneShot(AudioClip oneShot) { }
+        public void Stop() { }
     }
 
     public class Gradient { }
