@@ -329,6 +329,7 @@ public static class Host
         background.endTreeSprite = new[] { new Sprite("treeTrunk", 22.5f, 40), new Sprite("treeTop", 22.5f, 40) };
         background.endRockSpritesObj = new[] { new Sprite("rockEnd", 22.5f, 40) };
         background.endWhiteRocksSprites = new[] { new Sprite("whiteRockEnd", 22.5f, 40) };
+        background.endCloudsSprites = new[] { new Sprite("cloudsEnd", 22.5f, 40) };
         background.spriteObj = spriteObject;
         background.sunSprite = new Sprite("sun", 8, 8);
         background.starBunny = starBunny;

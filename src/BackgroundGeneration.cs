@@ -197,6 +197,7 @@ public class BackgroundGeneration : MonoBehaviour
         } else if(stage == LevelManager.Stage.SPACE)
         {
             SetNewEnd(children[1].gameObject);
+            SpawnEndOfStage(endCloudsSprites);
             GameObject bunny = Instantiate(starBunny, levels[1].transform.position + new Vector3(0, 420, 50), Quaternion.identity, levels[1].transform);
         } else if(stage == LevelManager.Stage.STARS)
         {

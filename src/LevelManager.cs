@@ -184,8 +184,6 @@ public class LevelManager : MonoBehaviour
     {
         //Spawn power ups/debuffs
         int numOfPrefabs = Random.Range(1, 5);
-        // Clears the spacing list so prefabs are only kept apart from others in this same band.
-        prefabsPos = new List<Vector2>();
         SpawnObjPrefabs(numOfPrefabs, objectsPrefabs, coinsFolder, 15);
         numOfPrefabs = Random.Range(0, 3);
         SpawnObjPrefabs(numOfPrefabs, powerUps.PowerUpsPrefabs, powerUps.PowerUpsFolder, 6);
@@ -196,6 +194,9 @@ public class LevelManager : MonoBehaviour
         // loop skip.
         numOfPrefabs--;
         SpawnObjPrefabs(numOfPrefabs, obstacles, powerUps.DebuffsFolder, 15);
+        // Clears the spacing list after the band so prefabs are only kept apart from others in this
+        // same band (and the first band from the starting coin).
+        prefabsPos = new List<Vector2>();
 
         //Spawn coins/platforms
 
@@ -383,8 +384,8 @@ public class LevelManager : MonoBehaviour
             }      
         }
 
-        // Spawns the next band once the player is within 5 units of lastSpawnPosY.
-        if (lastSpawnPosY < yPos + 5)
+        // Spawns the next band once the player is within 5 units of lastSpawnPosY, a world y.
+        if (lastSpawnPosY < yPos + startPosition + 5)
         {
             // Integer Range(0, 2) only returns 0 or 1.
             switch(Random.Range(0, 2))

@@ -118,13 +118,14 @@ public class Player : MonoBehaviour
         //Magnet debuff/powerup
         if (LevelManager.Instance.IsPowerUpOn() || LevelManager.Instance.IsDebuffOn())
         {
-            // 4096 is a raw layer mask; the loop also reads stale entries past the count, which
-            // the null and active checks filter out.
+            // 4096 is a raw layer mask; only the first count entries are this query's, the rest
+            // are stale hits of the queries above.
             numCollidersCoins = Physics2D.OverlapCircleNonAlloc(transform.position, 30f, hitColliders, 4096);
             if (numCollidersCoins > 0)
             {
-                foreach (Collider2D coin in hitColliders)
+                for (int i = 0; i < numCollidersCoins; i++)
                 {
+                    Collider2D coin = hitColliders[i];
                     if (coin == null || !coin.isActiveAndEnabled)
                         continue;
                     // Only objects within 2 units or 15 units and beyond are despawned.

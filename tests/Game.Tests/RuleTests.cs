@@ -171,6 +171,11 @@ public class RuleTests
         Assert.Contains(far.transform.position, coins);
         Assert.Contains(coins, c => Vector3.Distance(c, near.transform.position) < 1);
         Assert.True(Level.powerUps.IsMagnet);
+        // The Magnet pickup and the Balloon are the layer-12 query's two hits; a third platform met
+        // stays past them in the shared array and is no layer-12 object.
+        GameObject[] platforms = { Meet("Platform"), Meet("Platform"), Meet("Platform") };
+        Run("wait 0.02");
+        Assert.All(platforms, p => Assert.True(p.activeSelf));
     }
 
     [Fact]
